@@ -294,9 +294,9 @@ public override void LogosSplusInitialize()
     
     _SplusNVRAM = new SplusNVRAM( this );
     
-    // Holds up to 254 characters while the input accepts 255, so the longest received chunk can be
-    // cut short before the prompt search.
-    STRBUFFER  = new CrestronString( CrestronStringEncoding.eEncodingASCII, 254, this );
+    // Holds 255 characters, as many as the input accepts, so the prompt search sees the whole
+    // received chunk.
+    STRBUFFER  = new CrestronString( CrestronStringEncoding.eEncodingASCII, 255, this );
     STRTEMP  = new CrestronString( CrestronStringEncoding.eEncodingASCII, 50, this );
     
     CONNECT = new Crestron.Logos.SplusObjects.DigitalOutput( CONNECT__DigitalOutput__, this );

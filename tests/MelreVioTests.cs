@@ -95,6 +95,8 @@ public class MelreVioTests
         Receive("CLI>");
         Receive("cli");
         Assert.Single(sent);
+        Receive(new string(' ', 249) + "login:");
+        Assert.Equal(new[] { "Broadcast on\r", "admin\r" }, sent);
     }
 
     [Fact]
