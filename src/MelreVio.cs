@@ -155,7 +155,7 @@ object CONNECT_STATUS_OnChange_3 (object __EventInfo__)
     if ( Functions.TestForTrue  ( Functions.BoolToInt ( CONNECT_STATUS  .UshortValue != 2 ) ) ) 
         { 
         __context__.SourceCodeLine = 89;
-        CONNECTED = (ushort) ( 0 ) ; 
+        CONNECTED = 0 ; 
         }
     
     else 
@@ -164,7 +164,7 @@ object CONNECT_STATUS_OnChange_3 (object __EventInfo__)
         if ( Functions.TestForTrue  ( Functions.BoolToInt ( CONNECT_STATUS  .UshortValue == 2 ) ) ) 
             { 
             __context__.SourceCodeLine = 93;
-            CONNECTED = (ushort) ( 1 ) ; 
+            CONNECTED = 1 ; 
             }
         
         }
@@ -191,7 +191,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
     if ( Functions.TestForTrue  ( Functions.BoolToInt ( Functions.Find( ">" , STRBUFFER ) == 1 ) ) ) 
         { 
         __context__.SourceCodeLine = 103;
-        STRBUFFER  .UpdateValue ( Functions.Right ( STRBUFFER ,  (int) ( (Functions.Length( STRBUFFER ) - 1) ) )  ) ; 
+        STRBUFFER  .UpdateValue ( Functions.Right ( STRBUFFER ,  Functions.Length( STRBUFFER ) - 1 )  ) ; 
         }
     
     else 
@@ -202,7 +202,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
         if ( Functions.TestForTrue  ( Functions.BoolToInt ( Functions.Find( ">" , STRBUFFER ) > 0 )  ) ) 
             { 
             __context__.SourceCodeLine = 107;
-            STRBUFFER  .UpdateValue ( Functions.Left ( STRBUFFER ,  (int) ( (Functions.Length( STRBUFFER ) - 2) ) )  ) ; 
+            STRBUFFER  .UpdateValue ( Functions.Left ( STRBUFFER ,  Functions.Length( STRBUFFER ) - 2 )  ) ; 
             }
         
         }
@@ -219,7 +219,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
         __context__.SourceCodeLine = 114;
         // A login or password prompt means the console session is not yet authenticated, so output
         // commands are held back until "CLI" is seen again.
-        INTLOGGEDIN = (ushort) ( 0 ) ; 
+        INTLOGGEDIN = 0 ; 
         }
     
     else 
@@ -232,7 +232,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
             __context__.SourceCodeLine = 119;
             STRBUFFER  .UpdateValue ( ""  ) ; 
             __context__.SourceCodeLine = 120;
-            INTLOGGEDIN = (ushort) ( 0 ) ; 
+            INTLOGGEDIN = 0 ; 
             }
         
         else 
@@ -243,7 +243,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
             if ( Functions.TestForTrue  ( Functions.BoolToInt ( Functions.Find( "CLI" , STRBUFFER ) > 0 ) ) ) 
                 { 
                 __context__.SourceCodeLine = 124;
-                INTLOGGEDIN = (ushort) ( 1 ) ; 
+                INTLOGGEDIN = 1 ; 
                 __context__.SourceCodeLine = 125;
                 TO_DECODER__DOLLAR__  .UpdateValue ( "Broadcast on\r"  ) ; 
                 __context__.SourceCodeLine = 126;
@@ -252,7 +252,7 @@ object FROM_DECODER__DOLLAR___OnChange_4 (object __EventInfo__)
                 // Pauses this handler for 200 ticks after enabling broadcasting, so the next
                 // received text is handled only after the decoder has had time to process the
                 // command.
-                Functions.Delay (  (int) ( 200 ) ) ; 
+                Functions.Delay ( 200 ) ; 
                 }
             
             }
@@ -278,7 +278,7 @@ public override object FunctionMain (  object __obj__ )
         __context__.SourceCodeLine = 138;
         // Raised once at startup after initialization finishes, to ask the connection to open; it
         // is never lowered here.
-        CONNECT  .Value = (ushort) ( 1 ) ; 
+        CONNECT  .Value = 1 ; 
         
         
         }
@@ -289,8 +289,7 @@ public override object FunctionMain (  object __obj__ )
     
 public override void LogosSplusInitialize()
 {
-    SocketInfo __socketinfo__ = new SocketInfo( 1, this );
-    InitialParametersClass.ResolveHostName = __socketinfo__.ResolveHostName;
+    InitialParametersClass.ResolveHostName = new SocketInfo( 1, this ).ResolveHostName;
     
     _SplusNVRAM = new SplusNVRAM( this );
     
